@@ -295,7 +295,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
 			List<double> times = new List<double>(stacks.Keys);
 			string yMaxText = yMax.ToString("G4");
 			float axisWidth = g.MeasureString(yMaxText, Font).Width + 4;
-			RectangleF plot = new RectangleF(area.Left + axisWidth, area.Top, area.Width - axisWidth, area.Height);
+			RectangleF plot = new RectangleF(area.Left + axisWidth, area.Top + 8, area.Width - axisWidth, area.Height - 8);
 			float slot = plot.Width / times.Count;
 			Func<double, float> toY = value => plot.Bottom - (float)((value - yMin) / (yMax - yMin)) * plot.Height;
 			g.DrawLine(Pens.Black, plot.Left, plot.Top, plot.Left, plot.Bottom);
@@ -304,7 +304,10 @@ namespace System.Windows.Forms.DataVisualization.Charting
 			g.DrawString(yMin.ToString("G4"), Font, Brushes.Black, area.Left, plot.Bottom - Font.GetHeight(g));
 			string format = chartAreas.Count > 0 ? chartAreas[0].AxisX.LabelStyle.Format : null;
 			for (int t = 0; t < times.Count; t += Math.Max(1, times.Count / 6))
-				g.DrawString(DateTime.FromOADate(times[t]).ToString(format), Font, Brushes.Black, plot.Left + slot * t, plot.Bottom + 2);
+			{
+				string label = DateTime.FromOADate(times[t]).ToString(format);
+				g.DrawString(label, Font, Brushes.Black, plot.Left + slot * (t + 0.5f) - g.MeasureString(label, Font).Width / 2, plot.Bottom + 2);
+			}
 
 			int columns = 0;
 			foreach (Series s in series)
@@ -376,6 +379,13 @@ namespace System.Windows.Forms.DataVisualization.Charting
 			GetToolTipText(this, args);
 			if (args.Text.Length > 0)
 				toolTip.Show(args.Text, this, e.X + 12, e.Y + 12);
+		}
+
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			shownHit = null;
+			toolTip.Hide(this);
 		}
 
 		protected override void Dispose(bool disposing)
