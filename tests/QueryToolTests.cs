@@ -230,7 +230,7 @@ namespace QueryTool.Tests
 			hit.ChartElementType = ChartElementType.DataPoint;
 			hit.PointIndex = 0;
 			hit.Series = series;
-			ToolTipEventArgs e = new ToolTipEventArgs(0, 0, "", hit);
+			ToolTipEventArgs e = new ToolTipEventArgs("", hit);
 			host.Raise("DataChart_GetToolTipText", e);
 			return e.Text;
 		}

@@ -190,16 +190,12 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
 	public class ToolTipEventArgs : EventArgs
 	{
-		public ToolTipEventArgs(int x, int y, string text, HitTestResult result)
+		public ToolTipEventArgs(string text, HitTestResult result)
 		{
-			X = x;
-			Y = y;
 			Text = text;
 			HitTestResult = result;
 		}
 
-		public int X { get; private set; }
-		public int Y { get; private set; }
 		public string Text { get; set; }
 		public HitTestResult HitTestResult { get; private set; }
 	}
@@ -375,7 +371,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
 			shownHit = hit;
 			toolTip.Hide(this);
 			if (hit == null || GetToolTipText == null) return;
-			ToolTipEventArgs args = new ToolTipEventArgs(e.X, e.Y, "", hit);
+			ToolTipEventArgs args = new ToolTipEventArgs("", hit);
 			GetToolTipText(this, args);
 			if (args.Text.Length > 0)
 				toolTip.Show(args.Text, this, e.X + 12, e.Y + 12);
