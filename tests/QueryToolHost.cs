@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.ServiceModel;
 using System.Windows.Forms;
-using RALMEDEX.PerfSentry.QueryTool.UI;
 
 namespace QueryTool.Tests
 {

@@ -24,7 +24,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
 		public string Name { get; set; }
 
-		protected void Changed()
+		internal void Changed()
 		{
 			if (Owner != null) Owner.Invalidate();
 		}
@@ -145,13 +145,13 @@ namespace System.Windows.Forms.DataVisualization.Charting
 		protected override void InsertItem(int index, DataPoint item)
 		{
 			base.InsertItem(index, item);
-			series.PointsChanged();
+			series.Changed();
 		}
 
 		protected override void ClearItems()
 		{
 			base.ClearItems();
-			series.PointsChanged();
+			series.Changed();
 		}
 	}
 
@@ -173,11 +173,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
 		{
 			get { return chartType; }
 			set { chartType = value; Changed(); }
-		}
-
-		internal void PointsChanged()
-		{
-			Changed();
 		}
 	}
 
