@@ -784,8 +784,10 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 						lbCollectedObjects.Items.Add(collectionNames[i]);
 					}
 				}
-				// The proxy is closed on both the success and failure paths of the name lookup.
-				if (proxy!=null) proxy.Close();
+				// The proxy is closed on both the success and failure paths of the name lookup;
+				// a channel that the failure faulted can only be aborted.
+				if (proxy!=null && proxy.State==CommunicationState.Faulted) proxy.Abort();
+				else if (proxy!=null) proxy.Close();
 			}
 			return ;
 		}
@@ -820,8 +822,9 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 						finally
 						{
 							// The proxy is closed before the reply is used, whether the call
-							// succeeded or threw.
-							if (proxy!=null) proxy.Close();
+							// succeeded or threw; a faulted channel is aborted instead.
+							if (proxy!=null && proxy.State==CommunicationState.Faulted) proxy.Abort();
+							else if (proxy!=null) proxy.Close();
 						}
 						// A failed call leaves counterNames null. The counter list is then kept as
 						// it was, not cleared.
@@ -921,6 +924,7 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 								"Error", 
 								MessageBoxButtons.OK, 
 								MessageBoxIcon.Error);
+							return;
 						}
 						// EndTime is set first and StartTime is derived from it, so the window
 						// always ends now. For example, with a duration of 15 at 10:30 the query
@@ -967,7 +971,7 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 								"Error", 
 								MessageBoxButtons.OK, 
 								MessageBoxIcon.Error);
-							break ;
+							return ;
 					}
 
 					try
@@ -1120,9 +1124,11 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 			finally
 			{
 				// This runs on every exit from the try block, including the early returns for a
-				// missing refresh duration or a non-numeric threshold, so the proxy is closed on
-				// those paths too.
-				if (proxy != null) proxy.Close();
+				// missing or non-integer refresh duration, an unknown operator or a non-numeric
+				// threshold, so the proxy is closed on those paths too. A channel that a failed
+				// call faulted is aborted instead.
+				if (proxy != null && proxy.State == CommunicationState.Faulted) proxy.Abort();
+				else if (proxy != null) proxy.Close();
 			}
 		}
 
@@ -1145,6 +1151,7 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 					RefreshData();
 				}
 			}
+			uif.Dispose();
 		}
 
 		private void btnRefresh_Click(object sender, System.EventArgs e)

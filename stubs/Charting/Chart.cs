@@ -356,6 +356,13 @@ namespace System.Windows.Forms.DataVisualization.Charting
 			}
 		}
 
+		protected override void OnInvalidated(InvalidateEventArgs e)
+		{
+			// The points drawn last may be gone; none is hit again until the next paint.
+			drawnPoints.Clear();
+			base.OnInvalidated(e);
+		}
+
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			base.OnMouseMove(e);
