@@ -1024,7 +1024,7 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 												objectData.CollectionTime,
 												objectName,
 												counterName,
-												(double)(objectData.Values[instIdx][valueIdx].Value));
+												objectData.Values[instIdx][valueIdx].Value);
 											dataList.Add(cds);
 										}
 									}
@@ -1177,7 +1177,7 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 					SeriesChartType.Column == (SeriesChartType)aryType.GetValue(i)||
 					SeriesChartType.StackedColumn == (SeriesChartType)aryType.GetValue(i))
 				{
-					cbChartType.Items.Add(arySeriesChartTypes[i].ToString());
+					cbChartType.Items.Add(arySeriesChartTypes[i]);
 				}
 			}
 			// Lookup is by the enum name as text, so the string must match a SeriesChartType name
