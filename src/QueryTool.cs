@@ -729,7 +729,7 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 		private void btnBrowseMachine_Click(object sender, System.EventArgs e)
 		{
 			string selectedMachine = BrowseFolderDlg.GetBrowseNetworkWorkstation(
-				(IntPtr)0, true, true, "Browse for Computer");
+				IntPtr.Zero, true, true, "Browse for Computer");
 			if (selectedMachine!=null)
 			{
 				UpdateCollectedObjectsList(selectedMachine);
