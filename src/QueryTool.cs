@@ -722,8 +722,7 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 			{
 				binding.TransferMode = TransferMode.Streamed;
 			}
-			PerformanceDataMgmtClient proxy = new PerformanceDataMgmtClient(binding, new EndpointAddress(address));
-			return proxy;
+			return new PerformanceDataMgmtClient(binding, new EndpointAddress(address));
 		}
 
 		private void btnBrowseMachine_Click(object sender, System.EventArgs e)
@@ -880,8 +879,7 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 
 			String counterName = lbCounters.SelectedItem as String;
 			if (counterName==null || counterName.Length<1) return;
-			PerformanceDataMgmtClient proxy = null;
-			proxy = GetPerformanceDataMgmtClient(machineName);
+			PerformanceDataMgmtClient proxy = GetPerformanceDataMgmtClient(machineName);
 			if (proxy==null)
 			{
 				MessageBox.Show("Could not get the performance data client interface to retrieve data from " + 
@@ -1289,8 +1287,7 @@ namespace RALMEDEX.PerfSentry.QueryTool.UI
 		{
 			if (e.KeyCode == Keys.Return)
 			{
-				string sMachineName = tbMachineName.Text ;
-				UpdateCollectedObjectsList(sMachineName);
+				UpdateCollectedObjectsList(tbMachineName.Text);
 			}
 		}
 
